@@ -232,14 +232,15 @@ public static class Host
     var item = cal.block.AddComponent<itemcontrol>();
     item.text = cal.block.AddComponent<Text>();
     item.scrpt = cal;
-    cal.typeofday = new[] { "note", "period", "ovulation", "flagged", "today" }.Select(n => Go(n, prefabs)).ToArray();
+    var marks = new[] { "note", "period", "ovulation", "flagged", "today" };
+    cal.typeofday = marks.Select(n => Go(n, prefabs)).ToArray();
     cal.buttonItemSelect = new[] { Btn(root, "add", cal, "AddDayX"), Btn(root, "remove", cal, "DeleteDayX") };
     cal.buttonOpenNote = Btn(root, "opennote", cal, "NoteOpen");
     cal.temptext = Add<Text>("temptext", root);
     var legend = root.AddComponent<legendScript>();
     Btn(root, "legend", legend, "Show");
     legend.Legend = Go("Legend", root, false);
-    foreach (var n in new[] { "note", "period", "ovulation", "flagged", "today" })
+    foreach (var n in marks)
       Label(legend.Legend, n);
     Btn(legend.Legend, "hide", legend, "Hide");
     Finish(root);

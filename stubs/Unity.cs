@@ -335,7 +335,7 @@ namespace UnityStandIn
         pending = null;
         Roots.Where(g => !g.persistent).ToList().ForEach(Object.Destroy);
         Scenes[scene]();
-        Live<MonoBehaviour>().ForEach(Awake);
+        Roots.ForEach(Wake);
         Live<MonoBehaviour>().ForEach(s => s.Call("OnLevelWasLoaded"));
       }
       var scripts = Live<MonoBehaviour>();

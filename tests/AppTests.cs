@@ -43,6 +43,7 @@ public class AppTests
   static string Marks(int day) => string.Join(",", Day(day).transform.Cast<Transform>().Select(t => t.gameObject.name.Replace("(Clone)", "")));
   static List<string> Rows() => Engine.Live<Transform>().Find(t => t.gameObject.name == "list").Cast<Transform>().Select(t => t.GetComponent<Text>().text).ToList();
   static string Date(DateTime d) => d.Day + "/" + d.Month + "/" + d.Year;
+  static string Month(DateTime d) => d.ToString("MMMM yyyy", CultureInfo.GetCultureInfo("en-us"));
   static string Row(DateTime d) => d.ToString("dd'/'MM'/'yyyy");
 
   [Fact]
@@ -94,7 +95,7 @@ public class AppTests
     var first = new DateTime(today.Year, today.Month, 1);
     Start(first);
     Do("BgScript.calendarButton");
-    Assert.Equal(first.ToString("MMMM yyyy", CultureInfo.GetCultureInfo("en-us")), Shown("mounth"));
+    Assert.Equal(Month(first), Shown("mounth"));
     Assert.Equal(DateTime.DaysInMonth(first.Year, first.Month), Engine.Live<itemcontrol>().Count);
     foreach (var block in Engine.Live<itemcontrol>())
     {
@@ -107,7 +108,7 @@ public class AppTests
     Assert.StartsWith("ovulation", Marks(14));
     Assert.Contains("today", Marks(today.Day));
     Do("calendar.buttonnext");
-    Assert.Equal(first.AddMonths(1).ToString("MMMM yyyy", CultureInfo.GetCultureInfo("en-us")), Shown("mounth"));
+    Assert.Equal(Month(first.AddMonths(1)), Shown("mounth"));
   }
 
   [Fact]
@@ -141,7 +142,7 @@ public class AppTests
     var month = today.AddMonths(-1);
     Assert.Equal(Date(new DateTime(month.Year, month.Month, 12)), Shown("temptext"));
     Do("calendar.ItemClick " + DateTime.DaysInMonth(month.Year, month.Month), "calendar.AddDayX");
-    Assert.Equal(today.ToString("MMMM yyyy", CultureInfo.GetCultureInfo("en-us")), Shown("mounth"));
+    Assert.Equal(Month(today), Shown("mounth"));
     Assert.Contains("today", Marks(1));
     Assert.DoesNotContain(Engine.Live<itemcontrol>(), b => Marks(b.day).Contains("ovulation"));
     Do("calendar.buttonnext", "calendar.ItemClick 1");
