@@ -172,6 +172,7 @@ public static class Host
     var background = Add<SpriteRenderer>("background", root);
     Go("localization", root).AddComponent<LocalizationUI>().goArray = labels.ToArray();
     var style = Go("skins", root).AddComponent<skins>();
+    style.mastext = new Text[0];
     style.BGObjects = new[] { new skins.Sprite_ { obj = background.gameObject, sprite = Sprites("background"), render = skins.ESwapType.SPRITE } };
     style.MultiObject = new[] { new skins.Sprite_2 { obj = buttons.ToArray(), sprite = Sprites("button"), render = skins.ESwapType.IMAGE } };
   }
@@ -254,6 +255,7 @@ public static class Host
     note.CurrentDate = Add<Text>("CurrentDate", root);
     note.NoteField = Add<Text>("NoteField", root);
     wires.Add((note.NoteField.gameObject, note, "Valuechange"));
+    wires.Add((note.NoteField.gameObject, note, "endchange"));
     note.temp = Add<Text>("temp", root);
     Btn(root, "keyboard", note, "summonKeyboard");
     Btn(root, "save", note, "SaveButton");

@@ -68,7 +68,6 @@ public class AddNoteScript : MonoBehaviour
   {
     this.NoteField.text = this.temp.text;
     Debug.Log((object) "endchange");
-    this.NoteField.text = "asdasdasd";
   }
 
   public void summonKeyboard()

@@ -30,8 +30,9 @@ public class PreferenceScript : MonoBehaviour
   {
     // The label text holds the current value, so it must stay a plain integer.
     int num = System.Convert.ToInt32(this.counterstext[type].text);
-    // The value cannot go below zero, but it is still written back when already zero.
-    if (num > 0)
+    // The value cannot go below zero, nor the cycle length below one, since the menu, the calendar
+    // and the log divide by it and step by it; it is still written back when at that floor.
+    if (num > (type == 1 ? 1 : 0))
     {
       Text text = this.counterstext[type];
       int num3 = num = num - 1;

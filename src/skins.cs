@@ -68,10 +68,8 @@ public class skins : MonoBehaviour {
     /// Runs after a scene finishes loading, so each screen applies the saved style.
     /// </summary>
     void OnLevelWasLoaded() {
-		colormas=new Color32[]{new Color32(0, 0, 0, 255),new Color32(0, 0, 0, 255),new Color32(0, 0, 0, 255),new Color32(0, 0, 0, 255),new Color32(0, 0, 0, 255)};
-		mastext=new Text[]{};
         // Style index used directly into every sprite array and colormas, so each needs at least
-        // N+1 entries; colormas allows 0-4.
+        // N+1 entries.
         N = PlayerPrefs.GetInt("Style", 2);
         for (int i = 0; i < BGObjects.Length; i++) BGObjects[i].SetSprite(N);
         for (int i = 0; i < MultiObject.Length; i++) MultiObject[i].SetSprite(N);

@@ -159,6 +159,8 @@ public class AppTests
     Do("AddNoteScript.SaveButton", "AddNoteScript.summonKeyboard", "AddNoteScript.keyboard.text first", "AddNoteScript.keyboard.active false");
     Do("AddNoteScript.keyboard.text ignored", "AddNoteScript.SaveButton", "AddNoteScript.NoteField.text second", "AddNoteScript.SaveButton");
     Assert.Equal(new[] { "second", "first" }, Rows());
+    Do("AddNoteScript.NoteField.text third", "AddNoteScript.endchange");
+    Assert.Equal("third", Shown("NoteField"));
     Host.Start(dir);
     Assert.Equal(2, Notes.i.notes.Count);
     Do("BgScript.noteButton");
@@ -185,6 +187,9 @@ public class AppTests
     Assert.Equal("5 28 0", Shown("counter0") + " " + Shown("counter1") + " " + Shown("counter2"));
     Assert.Equal(5, PlayerPrefs.GetInt("counter0", 4));
     Assert.Equal(0, PlayerPrefs.GetInt("counter2", 3));
+    for (int i = 0; i < 28; i++)
+      Do("PreferenceScript.minus 1");
+    Assert.Equal(1, PlayerPrefs.GetInt("counter1", 28));
     Do("PreferenceScript.ovultogle.isOn false");
     Assert.Equal(0, PlayerPrefs.GetInt("ovul", 1));
     Do("PreferenceScript.lngTg ru", "PreferenceScript.styleButton 1");
@@ -192,6 +197,8 @@ public class AppTests
     Assert.Equal("Длительность цикла", Shown("cyclelen"));
     Assert.Contains("russian \"Русский\" [x] [button1]", Host.Screen());
     Assert.Contains("background [background1]", Host.Screen());
+    Do("BgScript.menuButton");
+    Assert.NotNull(Shown("inperiod"));
   }
 
   [Fact]
