@@ -17,7 +17,7 @@ public class AddNoteScript : MonoBehaviour
   {
     // The note date comes from the NY/NM/ND prefs, each falling back to today's part.
     this.notedate = new System.DateTime(PlayerPrefs.GetInt("NY", System.DateTime.Now.Year), PlayerPrefs.GetInt("NM", System.DateTime.Now.Month), PlayerPrefs.GetInt("ND", System.DateTime.Now.Day));
-    this.CurrentDate.text = this.notedate.Day.ToString("D2") + "/" + (object) this.notedate.Month.ToString("D2") + "/" + (object) this.notedate.Year.ToString("D2");
+    this.CurrentDate.text = this.notedate.Day.ToString("D2") + "/" + this.notedate.Month.ToString("D2") + "/" + this.notedate.Year.ToString("D2");
     TouchScreenKeyboard.hideInput = true;
     // Walking from the last note down adds the newest item first, so the list reads newest to
     // oldest.
@@ -56,7 +56,7 @@ public class AddNoteScript : MonoBehaviour
 
   public void Valuechange()
   {
-    Debug.Log((object) "value");
+    Debug.Log("value");
     // A cleared field is refilled from the draft; otherwise the draft follows the field.
     if (this.NoteField.text == string.Empty)
       this.NoteField.text = this.temp.text;
@@ -67,7 +67,7 @@ public class AddNoteScript : MonoBehaviour
   public void endchange()
   {
     this.NoteField.text = this.temp.text;
-    Debug.Log((object) "endchange");
+    Debug.Log("endchange");
   }
 
   public void summonKeyboard()

@@ -27,10 +27,10 @@ public class BgScript : MonoBehaviour
   {
     BgScript._instance = this;
     SceneManager.LoadScene("menu");
-    UnityEngine.Object.DontDestroyOnLoad((UnityEngine.Object) this.gameObject);
+    UnityEngine.Object.DontDestroyOnLoad(this.gameObject);
     // Caching an interstitial at startup lets a later Chartboost show request have an ad ready.
     CBExternal.cacheInterstitial(CBLocation.Default);
-    Chartboost.didCacheInterstitial += new System.Action<CBLocation>(this.OnCache);
+    Chartboost.didCacheInterstitial += this.OnCache;
   }
 
   private void Update()
@@ -76,7 +76,7 @@ public class BgScript : MonoBehaviour
 
   private void OnCache(CBLocation loc)
   {
-    UnityEngine.Debug.Log((object) ("OnCache CB: " + (object) loc));
+    UnityEngine.Debug.Log("OnCache CB: " + loc);
   }
 
   public void trybigbanner()

@@ -13,7 +13,7 @@ public class LocalizationUI : MonoBehaviour
   {
     foreach (GameObject gameObject in this.goArray)
     {
-      if ((Object) gameObject.GetComponent<Text>() != (Object) null)
+      if (gameObject.GetComponent<Text>() != null)
         gameObject.GetComponent<Text>().text = Local.getInstance().getText(gameObject.name);
       else
         gameObject.GetComponentInChildren<Text>().text = Local.getInstance().getText(gameObject.name);

@@ -21,16 +21,16 @@ public class LogScript : MonoBehaviour
     {
       // The end date is inclusive. A period of 4 starting on the 1st shows the 1st to the 4th, and
       // with a cycle of 28 the next row starts on the 29th.
-      this.nt.text = this.returnSTRfromDatatime(this.startdate) + " - " + this.returnSTRfromDatatime(this.startdate.AddDays((double) (this.period - 1)));
+      this.nt.text = this.returnSTRfromDatatime(this.startdate) + " - " + this.returnSTRfromDatatime(this.startdate.AddDays(this.period - 1));
       Object.Instantiate<Text>(this.nt).transform.SetParent(this.parent.transform, true);
-      this.startdate = this.startdate.AddDays((double) this.continuance);
+      this.startdate = this.startdate.AddDays(this.continuance);
     }
     this.sb.value = 1f;
   }
 
   private string returnSTRfromDatatime(System.DateTime A)
   {
-    return A.Day.ToString("D2") + "/" + (object) A.Month.ToString("D2") + "/" + (object) A.Year.ToString("D2");
+    return A.Day.ToString("D2") + "/" + A.Month.ToString("D2") + "/" + A.Year.ToString("D2");
   }
 
   private void Update()

@@ -36,7 +36,7 @@ public class MainMenuScript : MonoBehaviour
       this.periodtext[1].gameObject.SetActive(true);
       Text text = this.periodtext[1];
       // Days until the next cycle. At day 10 of 28 this appends 18.
-      text.text = text.text + " " + (object) (num2 - num3);
+      text.text = text.text + " " + (num2 - num3);
     }
   }
 

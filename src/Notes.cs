@@ -65,7 +65,7 @@ public class Notes : MonoBehaviour
     {
       // D2 pads to at least two digits, so day 5 and month 3 give "05/03/"; a four-digit year
       // prints in full.
-      return this.day.ToString("D2") + "/" + (object) this.month.ToString("D2") + "/" + (object) this.year.ToString("D2");
+      return this.day.ToString("D2") + "/" + this.month.ToString("D2") + "/" + this.year.ToString("D2");
     }
 
     public DateTime returnDateTime()

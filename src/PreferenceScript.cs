@@ -40,7 +40,7 @@ public class PreferenceScript : MonoBehaviour
       text.text = str;
     }
     // The pref key is "counter" plus type, so type indexes the label and the key alike.
-    PlayerPrefs.SetInt("counter" + (object) type, num);
+    PlayerPrefs.SetInt("counter" + type, num);
     if (type != 2)
       return;
     BgScript.i.UpdateNotification();
@@ -54,7 +54,7 @@ public class PreferenceScript : MonoBehaviour
     string str = num2.ToString();
     text.text = str;
     // Increment has no upper bound.
-    PlayerPrefs.SetInt("counter" + (object) type, num);
+    PlayerPrefs.SetInt("counter" + type, num);
     if (type != 2)
       return;
     BgScript.i.UpdateNotification();

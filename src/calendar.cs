@@ -41,8 +41,8 @@ public class calendar : MonoBehaviour {
 
 		masobj=new Queue<GameObject>();
 		Vector2 t=setka.GetComponent<SpriteRenderer>().sprite.bounds.size;
-		blocksize.x=t.x/(float)7;
-		blocksize.y=t.y/(float)6;
+		blocksize.x=t.x/n;
+		blocksize.y=t.y/6;
 		// Centre of the top-left cell.
 		start=new Vector2(blocksize.x/2-t.x/2,-blocksize.y/2+t.y/2+setka.transform.position.y);
 
@@ -85,19 +85,19 @@ public class calendar : MonoBehaviour {
 		int wd = ((int)day.DayOfWeek-1);
 
 		while (masobj.Count > 0) {
-			Destroy ((GameObject)(masobj.Dequeue ()));
+			Destroy (masobj.Dequeue ());
 		}
 
 		while (day.Month == now.Month) {
 			// Set on the template before cloning so the clone carries this day number.
 			block.GetComponent<itemcontrol> ().day = day.Day;
-			GameObject brock = Instantiate (block) as GameObject;
+			GameObject brock = Instantiate (block);
 
 			brock.transform.position=new Vector3(start.x + ((day.Day+wd)%n)*blocksize.x,
 			                                     start.y - ((day.Day+wd)/n)*blocksize.y , 0 );
 			brock.transform.SetParent(parrent.transform, true);
 
-			if (((day.Day+wd)%n) == 0) 	brock.GetComponent<itemcontrol>().SetColor((UnityEngine.Color32)new Color32(255, 0, 0,255));
+			if (((day.Day+wd)%n) == 0) 	brock.GetComponent<itemcontrol>().SetColor(new Color32(255, 0, 0,255));
 
 			if (bb >= 0 && bb < period) {
 				brock.GetComponent<itemcontrol>().Settype(typeofday[1]);
@@ -153,8 +153,8 @@ public class calendar : MonoBehaviour {
 		// Only today or earlier can be flagged. The add and remove buttons swap on whether the day
 		// is already flagged.
 		if (DateTime.Today >= new DateTime (globaltime.Year, globaltime.Month, a))  {
-		buttonItemSelect[0].gameObject.SetActive(!(bool)(useblock.enableobj[1]));
-		buttonItemSelect[1].gameObject.SetActive((bool)(useblock.enableobj[1]));
+		buttonItemSelect[0].gameObject.SetActive(!useblock.enableobj[1]);
+		buttonItemSelect[1].gameObject.SetActive(useblock.enableobj[1]);
 		}else{
 		buttonItemSelect[0].gameObject.SetActive(false);
 		buttonItemSelect[1].gameObject.SetActive(false);

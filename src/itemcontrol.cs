@@ -18,7 +18,7 @@ public class itemcontrol : MonoBehaviour
 
   public void SetColor(Color32 cl)
   {
-    this.text.color = (Color) cl;
+    this.text.color = cl;
   }
 
   public void Settype(GameObject go)
@@ -38,7 +38,7 @@ public class itemcontrol : MonoBehaviour
 
   public void Disale(int i)
   {
-    Object.Destroy((Object) this.enableobj[i]);
+    Object.Destroy(this.enableobj[i]);
   }
 
   public void OnClick()
