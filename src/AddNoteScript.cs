@@ -29,7 +29,7 @@ public class AddNoteScript : MonoBehaviour
   public void SaveButton()
   {
     // An empty draft is not saved.
-    if (!(this.temp.text != string.Empty))
+    if (this.temp.text == string.Empty)
       return;
     Notes.i.SaveNote(new Notes.Note(this.notedate.Day, this.notedate.Month, this.notedate.Year, this.temp.text));
     // The new note is the last in the list but is moved to the top to keep the newest-first order.

@@ -34,9 +34,8 @@ public class MainMenuScript : MonoBehaviour
     else
     {
       this.periodtext[1].gameObject.SetActive(true);
-      Text text = this.periodtext[1];
       // Days until the next cycle. At day 10 of 28 this appends 18.
-      text.text = text.text + " " + (num2 - num3);
+      this.periodtext[1].text += " " + (num2 - num3);
     }
   }
 

@@ -33,12 +33,7 @@ public class PreferenceScript : MonoBehaviour
     // The value cannot go below zero, nor the cycle length below one, since the menu, the calendar
     // and the log divide by it and step by it; it is still written back when at that floor.
     if (num > (type == 1 ? 1 : 0))
-    {
-      Text text = this.counterstext[type];
-      int num3 = num = num - 1;
-      string str = num3.ToString();
-      text.text = str;
-    }
+      this.counterstext[type].text = (--num).ToString();
     // The pref key is "counter" plus type, so type indexes the label and the key alike.
     PlayerPrefs.SetInt("counter" + type, num);
     if (type != 2)
@@ -49,10 +44,7 @@ public class PreferenceScript : MonoBehaviour
   public void plus(int type)
   {
     int num = System.Convert.ToInt32(this.counterstext[type].text);
-    Text text = this.counterstext[type];
-    int num2 = num = num + 1;
-    string str = num2.ToString();
-    text.text = str;
+    this.counterstext[type].text = (++num).ToString();
     // Increment has no upper bound.
     PlayerPrefs.SetInt("counter" + type, num);
     if (type != 2)
@@ -64,7 +56,7 @@ public class PreferenceScript : MonoBehaviour
   {
     // Nothing happens when the chosen language is already active. Otherwise the scene reloads so
     // the new texts show.
-    if (!(Local.getInstance().getcurrentlanguage() != k))
+    if (Local.getInstance().getcurrentlanguage() == k)
       return;
     PlayerPrefs.SetString("Language", k);
     Local.getInstance().initLocal();

@@ -148,7 +148,7 @@ public class calendar : MonoBehaviour {
 		itemcontrol useblock = masobj.ToArray () [a-1].GetComponent<itemcontrol> ();
 		if (selecteddate > 0) {
 		    masobj.ToArray ()[selecteddate-1].GetComponent<itemcontrol> ().Disale(0);
-		} else {}
+		}
 
 		// Only today or earlier can be flagged. The add and remove buttons swap on whether the day
 		// is already flagged.
