@@ -75,10 +75,10 @@ public class AddNoteScript : MonoBehaviour
     this.keyboard = TouchScreenKeyboard.Open(string.Empty);
     if (this.keyboard == null)
       return;
-    this.StartCoroutine(this.getFirstName());
+    this.StartCoroutine(this.readKeyboard());
   }
 
-  private System.Collections.IEnumerator getFirstName()
+  private System.Collections.IEnumerator readKeyboard()
   {
     // While the keyboard is open its text is copied into the draft each frame. Empty text is
     // skipped, so the last non-empty value stays.

@@ -11,12 +11,12 @@ public class LocalizationUI : MonoBehaviour
   /// </summary>
   private void OnLevelWasLoaded()
   {
-    foreach (GameObject gameObject in this.goArray)
+    foreach (GameObject go in this.goArray)
     {
-      if (gameObject.GetComponent<Text>() != null)
-        gameObject.GetComponent<Text>().text = Local.getInstance().getText(gameObject.name);
+      if (go.GetComponent<Text>() != null)
+        go.GetComponent<Text>().text = Local.getInstance().getText(go.name);
       else
-        gameObject.GetComponentInChildren<Text>().text = Local.getInstance().getText(gameObject.name);
+        go.GetComponentInChildren<Text>().text = Local.getInstance().getText(go.name);
     }
   }
 }

@@ -20,14 +20,14 @@ public class MainMenuScript : MonoBehaviour
       this.LogoText[0].gameObject.SetActive(true);
     else
       this.LogoText[1].gameObject.SetActive(true);
-    int num1 = PlayerPrefs.GetInt("counter0", 4);
-    int num2 = PlayerPrefs.GetInt("counter1", 28);
-    System.DateTime dt1 = new System.DateTime(PlayerPrefs.GetInt("Y", System.DateTime.Now.Year), PlayerPrefs.GetInt("M", System.DateTime.Now.Month), PlayerPrefs.GetInt("D", System.DateTime.Now.Day));
+    int period = PlayerPrefs.GetInt("counter0", 4);
+    int continuance = PlayerPrefs.GetInt("counter1", 28);
+    System.DateTime startdate = new System.DateTime(PlayerPrefs.GetInt("Y", System.DateTime.Now.Year), PlayerPrefs.GetInt("M", System.DateTime.Now.Month), PlayerPrefs.GetInt("D", System.DateTime.Now.Day));
     System.DateTime now = System.DateTime.Now;
     // Day of the current cycle. With a start date 30 days ago and a 28-day cycle this is 2; with a
     // period of 4 that is inside the period.
-    int num3 = (now - dt1).Days % num2;
-    if (num3 >= 0 && num3 < num1)
+    int cycleday = (now - startdate).Days % continuance;
+    if (cycleday >= 0 && cycleday < period)
     {
       this.periodtext[0].gameObject.SetActive(true);
     }
@@ -35,7 +35,7 @@ public class MainMenuScript : MonoBehaviour
     {
       this.periodtext[1].gameObject.SetActive(true);
       // Days until the next cycle. At day 10 of 28 this appends 18.
-      this.periodtext[1].text += " " + (num2 - num3);
+      this.periodtext[1].text += " " + (continuance - cycleday);
     }
   }
 
@@ -78,7 +78,7 @@ public class MainMenuScript : MonoBehaviour
 
   public void plus(int type)
   {
-    System.DateTime dmyn = this.dmyn;
+    System.DateTime previous = this.dmyn;
     if (type == 0)
       this.dmyn = this.dmyn.AddDays(1.0);
     if (type == 1)
@@ -88,7 +88,7 @@ public class MainMenuScript : MonoBehaviour
     // A step that would pass today is undone, so the chosen start date is never in the future.
     if (this.dmyn > System.DateTime.Now)
     {
-      this.dmyn = dmyn;
+      this.dmyn = previous;
     }
     else
     {

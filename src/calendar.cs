@@ -59,7 +59,7 @@ public class calendar : MonoBehaviour {
 		loadcalendar(globaltime);
 			
 	}
-	private void loadcalendar(DateTime now ){
+	private void loadcalendar(DateTime shown ){
 		selecteddate=0;
 		buttonItemSelect[0].gameObject.SetActive(false);
 		buttonItemSelect[1].gameObject.SetActive(false);
@@ -68,18 +68,18 @@ public class calendar : MonoBehaviour {
 		PlayerPrefs.SetInt ("ND", DateTime.Today.Day);
 		// Zero-based cycle day marked as ovulation: 28 gives 14-1+0 = 13, and 29 gives 14-1+1 =
 		// 14.
-		int ovount = continuance/2-1+(continuance % 2);
+		int ovulday = continuance/2-1+(continuance % 2);
 		if (Local.getInstance ().getcurrentlanguage () == "ru") {
-			mounth.text = now.ToString ("MMMM" , CultureInfo.GetCultureInfo ("ru-ru"))+" "+now.Year.ToString();
+			mounth.text = shown.ToString ("MMMM" , CultureInfo.GetCultureInfo ("ru-ru"))+" "+shown.Year.ToString();
 		}
 		else {
-			mounth.text = now.ToString ("MMMM", CultureInfo.GetCultureInfo ("en-us"))+" "+now.Year.ToString();
+			mounth.text = shown.ToString ("MMMM", CultureInfo.GetCultureInfo ("en-us"))+" "+shown.Year.ToString();
 		}
-		DateTime day = new DateTime(now.Year,now.Month,1);
+		DateTime day = new DateTime(shown.Year,shown.Month,1);
 		// Cycle day of the 1st. Months before startdate keep a negative value, so marks begin only
 		// once the count reaches 0 on startdate.
-		int bb = (day-startdate).Days;
-		if (bb > 0) bb %= continuance;
+		int cycleday = (day-startdate).Days;
+		if (cycleday > 0) cycleday %= continuance;
 		// Sunday gives -1, so column (day+wd)%7 puts Sunday in column 0, which is drawn red. A 1st
 		// on a Saturday gives 1+5 = 6: row 0, column 6.
 		int wd = ((int)day.DayOfWeek-1);
@@ -88,7 +88,7 @@ public class calendar : MonoBehaviour {
 			Destroy (masobj.Dequeue ());
 		}
 
-		while (day.Month == now.Month) {
+		while (day.Month == shown.Month) {
 			// Set on the template before cloning so the clone carries this day number.
 			block.GetComponent<itemcontrol> ().day = day.Day;
 			GameObject brock = Instantiate (block);
@@ -99,10 +99,10 @@ public class calendar : MonoBehaviour {
 
 			if (((day.Day+wd)%n) == 0) 	brock.GetComponent<itemcontrol>().SetColor(new Color32(255, 0, 0,255));
 
-			if (bb >= 0 && bb < period) {
+			if (cycleday >= 0 && cycleday < period) {
 				brock.GetComponent<itemcontrol>().Settype(typeofday[1]);
 			}
-			if (bb == ovount & ovulbool) {
+			if (cycleday == ovulday & ovulbool) {
 				brock.GetComponent<itemcontrol>().Settype(typeofday[2]);
 			} //овуляция
 
@@ -127,8 +127,8 @@ public class calendar : MonoBehaviour {
 			masobj.Enqueue (brock);
 			day = day.AddDays (1);
 			// Wraps so the pattern repeats every cycle.
-			if (++bb == continuance) {
-				bb = 0;
+			if (++cycleday == continuance) {
+				cycleday = 0;
 			}
 
 		}

@@ -23,10 +23,10 @@ public class itemcontrol : MonoBehaviour
 
   public void Settype(GameObject go)
   {
-    GameObject gameObject = Object.Instantiate<GameObject>(go);
+    GameObject mark = Object.Instantiate<GameObject>(go);
     // Copying the position after parenting centres the copy on this cell.
-    gameObject.transform.SetParent(this.gameObject.transform, true);
-    gameObject.transform.position = this.gameObject.transform.position;
+    mark.transform.SetParent(this.gameObject.transform, true);
+    mark.transform.position = this.gameObject.transform.position;
   }
 
   public void Enable(GameObject go, int i)
