@@ -17,9 +17,9 @@ public class MainMenuScript : MonoBehaviour
   {
     // LogoText[0] is the Russian logo and LogoText[1] is for every other language.
     if (Local.getInstance().getcurrentlanguage() == "ru")
-      this.LogoText[0].gameObject.SetActive(true);
+      this.LogoText[0].SetActive(true);
     else
-      this.LogoText[1].gameObject.SetActive(true);
+      this.LogoText[1].SetActive(true);
     int period = PlayerPrefs.GetInt("counter0", 4);
     int continuance = PlayerPrefs.GetInt("counter1", 28);
     System.DateTime startdate = new System.DateTime(PlayerPrefs.GetInt("Y", System.DateTime.Now.Year), PlayerPrefs.GetInt("M", System.DateTime.Now.Month), PlayerPrefs.GetInt("D", System.DateTime.Now.Day));
